@@ -1,0 +1,27 @@
+using System;
+using System.Threading;
+
+public class Debounce
+{
+    private Timer _timer;
+    private int _delayMilliseconds;
+    private Action _action;
+    public Debounce(int delayMilliseconds)
+    {
+        _delayMilliseconds = delayMilliseconds;
+    }
+    public void Invoke(Action action, int delayMilliseconds = 0)
+    {
+        _action = action;
+        // 重置计时器
+        _timer?.Dispose();
+        // Replacing the timer drops the pending call, so only the last Invoke fires; a delay of 0
+        // or less uses the constructor's delay.
+        _timer = new Timer(Callback,  null, delayMilliseconds > 0? delayMilliseconds : _delayMilliseconds, Timeout.Infinite);
+    }
+    private void Callback(object? state)
+    {
+        // 执行实际命令
+        _action?.Invoke();
+    }
+}

@@ -1,0 +1,6 @@
+namespace wangka
+{
+    internal class FileName
+    {
+    }
+}
