@@ -136,19 +136,22 @@ public sealed class IniHelper : IDisposable
         if (!File.Exists(_filePath)) return defaultValue;
         var lines = File.ReadAllLines(_filePath);
         bool isTargetSection = false;
+        string value = defaultValue;
         foreach (var line in lines)
         {
-            // After the header matches, every later key=value line is searched; the key match
-            // ignores case and the value after the first '=' is trimmed.
+            // Every Write appends a block, so the last match within the section's blocks is the
+            // latest value; another header ends the section. The key match ignores case and the
+            // value after the first '=' is trimmed.
             if (line.Trim().StartsWith($"[{section}]")) isTargetSection = true;
+            else if (line.Trim().StartsWith("[")) isTargetSection = false;
             else if (isTargetSection && line.Contains('='))
             {
                 var parts = line.Split(new[] { '=' }, 2);
                 if (parts[0].Trim().Equals(key, StringComparison.OrdinalIgnoreCase))
-                    return parts[1].Trim();
+                    value = parts[1].Trim();
             }
         }
-        return defaultValue;
+        return value;
     }
 
     public void Dispose() => _disposed = true;

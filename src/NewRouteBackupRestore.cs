@@ -364,7 +364,7 @@ public class NewRouteBackupRestore
         Console.WriteLine($"{(outOrInner == "outer" ? "外网" : "内网")} 正在还原路由，已成功{success}条，失败{error}条……请勿关闭，正在还原剩余路由");
         var successRegistry = RestoreRegistryRoutes(rBacks.Where(x => x.Gateway == Adapt.defaultGateWay).ToList());
         Console.WriteLine($"{(outOrInner == "outer" ? "外网" : "内网")} 正在还原路由，已成功{successRegistry}条……请勿关闭，正在还原剩余路由");
-        var routes = IniHelper.defaultInstance.Read("routes", outOrInner,"").Split("|").Where(x => !string.IsNullOrEmpty(x)).ToList();
+        var routes = IniHelper.defaultInstance.Read("routes", outOrInner,"").Split('|').Where(x => !string.IsNullOrEmpty(x)).ToList();
         if (outOrInner == "inner")
         {
             // With nothing configured, the inner network falls back to the three private IPv4
@@ -400,7 +400,7 @@ public class NewRouteBackupRestore
 
                 // A prefix length that is not a number throws here and ends the recovery.
                 int cidr = int.Parse(parts[1]);
-                var mask = UtilsRouter.CreateSubnetMask(cidr);
+                var mask = SubnetMaskConverter.ConvertCidrToMask(cidr);
                 if (i == 0)
                 {
                     await CommandExe.getInstance.ExecuteCommand($"route delete {SafeArg(parts[0])} mask {mask}");

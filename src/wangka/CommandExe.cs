@@ -72,7 +72,7 @@ namespace wangka
             localProcess.BeginErrorReadLine();
             // A continuation disposes the process after it exits, because this method does not
             // wait for it.
-            localProcess.WaitForExitAsync().ContinueWith(_ => { localProcess.Dispose(); });
+            Task.Run(() => localProcess.WaitForExit()).ContinueWith(_ => { localProcess.Dispose(); });
         }
 
         /// <summary>
@@ -99,13 +99,13 @@ namespace wangka
 
                 using (var process = Process.Start(startInfo))
                 {
-                    await process.WaitForExitAsync();
+                    await Task.Run(() => process.WaitForExit());
                     string returnContent = "";
                     if (File.Exists(outputPath))
                     {
                         // windows 选择为gbk编码
                         string equalsString =
-                            await File.ReadAllTextAsync(outputPath, Encoding.GetEncoding("gb2312"));
+                            File.ReadAllText(outputPath, Encoding.GetEncoding("gb2312"));
                         Console.WriteLine(equalsString);
                         returnContent = equalsString;
                     }

@@ -82,7 +82,7 @@ public class ConfigAlter : UIEditForm
                 // The key is "outer" only when the outer button is selected, and anything else
                 // counts as "inner". Each list holds "ip/cidr" entries joined by "|".
                 var currentUiType = uiHeaderButton1.Selected ? "outer" : "inner";
-                var routeList = IniHelper.defaultInstance.Read("routes", currentUiType, "").Split("|").ToList();
+                var routeList = IniHelper.defaultInstance.Read("routes", currentUiType, "").Split('|').ToList();
                 if (routeList.Exists(x => x == willAddRoute))
                 {
                     UIMessageBox.ShowInfo2("路由已存在，无需重复添加！");
@@ -92,7 +92,7 @@ public class ConfigAlter : UIEditForm
                 string reverseType = uiHeaderButton1.Selected ? "inner" : "outer";
 
                 var reverseRouteConfigList
-                    = IniHelper.defaultInstance.Read("routes", reverseType, "").Split("|").ToList();
+                    = IniHelper.defaultInstance.Read("routes", reverseType, "").Split('|').ToList();
 
                 // A route already on the other side is moved. It is removed from that list and
                 // deleted from the table via that side's gateway before being added here.

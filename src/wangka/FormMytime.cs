@@ -93,7 +93,7 @@ namespace wangka
 
             //【文字】使用换行，宽度固定，高度可变
             uiDataGridView1.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.DisplayedCells; //自动调整行高
-            uiDataGridView1.Columns["colTask"].DefaultCellStyle.WrapMode = DataGridViewTriState.True;
+            uiDataGridView1.Columns["ColTask"].DefaultCellStyle.WrapMode = DataGridViewTriState.True;
             uiDataGridView1.Columns["Column1"].DefaultCellStyle.WrapMode = DataGridViewTriState.True;
             uiDataGridView1.Columns["ColEnable"].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
         }

@@ -43,7 +43,7 @@ namespace wangka
                 catch (Exception)
                 {
                     // Re-runs this same executable to register and start the service.
-                    InstallAndStart(Environment.ProcessPath, First.serviceName);
+                    InstallAndStart(Application.ExecutablePath, First.serviceName);
                 }
             }
 

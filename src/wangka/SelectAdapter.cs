@@ -56,7 +56,7 @@ namespace wangka
                         return;
                     }
                     IniHelper.defaultInstance.MapToFile(adapter, "inner");
-                    File.AppendAllText( IniHelper.defaultInstance._filePath ,"[routes]\r\ninner=|10.0.0.0/8|172.16.0.0/12|192.168.0.0/16\r\nouter=");
+                    File.AppendAllText( IniHelper.defaultInstance._filePath ,"[routes]\r\ninner=|10.0.0.0/8|172.16.0.0/12|192.168.0.0/16\r\nouter=\r\n");
 
                     // OK is returned only after both adapters are saved.
                     DialogResult = DialogResult.OK;

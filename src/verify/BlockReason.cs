@@ -1,0 +1,9 @@
+namespace verify
+{
+    public enum BlockReason
+    {
+        None,
+        DailyLimitExceeded,
+        TotalLimitExceeded
+    }
+}
