@@ -50,6 +50,8 @@ namespace Tests
         /// </summary>
         public static void Reset(bool saveAdapters = true)
         {
+            // The commands that the last test's jobs started without waiting end first.
+            WaitUntil(() => !Directory.GetDirectories("/proc").Any(x => ReadOrEmpty(x + "/cmdline").Contains("cmd.exe")));
             Directory.CreateDirectory(HostDir);
             File.Delete(Path.Combine(HostDir, "last-input"));
             foreach (var file in Directory.GetFiles(Path.Combine(Bin, "winhost")))
@@ -63,6 +65,18 @@ namespace Tests
                 UtilsAdapter.WriteAdapter(adapters.Single(x => x.netConnectionId == Outer), "outer");
                 UtilsAdapter.WriteAdapter(adapters.Single(x => x.netConnectionId == Inner), "inner");
                 File.AppendAllText(IniHelper.defaultInstance._filePath, "[routes]\r\ninner=|10.0.0.0/8|172.16.0.0/12|192.168.0.0/16\r\nouter=\r\n");
+            }
+        }
+
+        private static string ReadOrEmpty(string file)
+        {
+            try
+            {
+                return File.ReadAllText(file);
+            }
+            catch (Exception)
+            {
+                return "";
             }
         }
 

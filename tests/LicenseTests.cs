@@ -18,6 +18,7 @@ namespace Tests
             Assert.False(File.Exists(Path.Combine(Folder, "license.lic")));
             Assert.False(new InitClass("").CheckLicense(out string message));
             Assert.Contains("机器码:" + Fingerprint.instance.ComputeMachineHash(true), message);
+            Assert.Contains("授权码:免费试用版", message);
             Assert.Contains("未安装授权", message);
 
             var status = new LicenseChecker().CheckLicense();

@@ -244,7 +244,7 @@ namespace verify
             this.checkResult.Reason = result.Reason;
             this.checkResult.Type = result.Type;
             message = "机器码:" + Fingerprint.instance.ComputeMachineHash(true) + "\r\n";
-            message += "授权码:" + (this.checkResult.verifyLic == null ? "免费试用版" : this.checkResult.locallic) + "\r\n";
+            message += "授权码:" + (this.checkResult.locallic == null ? "免费试用版" : this.checkResult.locallic) + "\r\n";
             message += "到期时间:" + this.checkResult.Expiry + "\r\n";
             message += this.checkResult.Reason;
             return this.checkResult.IsValid;
