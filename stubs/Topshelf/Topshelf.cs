@@ -1,6 +1,5 @@
 // Stand-in for Topshelf's service host: `install`/`uninstall` register the service in the host folder's services/, anything else runs it in the console.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -51,11 +50,6 @@ namespace Topshelf
         private int stopped;
 
         internal string ServiceName { get; private set; }
-        internal string DisplayName { get; private set; }
-        internal string Description { get; private set; }
-        internal bool StartsAutomaticallyDelayed { get; private set; }
-        internal bool RunsAsLocalSystem { get; private set; }
-        internal ServiceRecoveryConfigurator Recovery { get; private set; }
 
         public void Service<T>(Action<ServiceConfigurator<T>> configure)
             where T : class
@@ -71,21 +65,26 @@ namespace Topshelf
             stop = () => service.Stopped?.Invoke(instance);
         }
 
-        public void EnableServiceRecovery(Action<ServiceRecoveryConfigurator> configure)
-        {
-            Recovery = new ServiceRecoveryConfigurator();
-            configure(Recovery);
-        }
+        /// <summary>Recovery, display name, description, start mode and account: nothing here acts on them.</summary>
+        public void EnableServiceRecovery(Action<ServiceRecoveryConfigurator> configure) => configure(new ServiceRecoveryConfigurator());
 
         public void SetServiceName(string name) => ServiceName = name;
 
-        public void SetDisplayName(string name) => DisplayName = name;
+        public void SetDisplayName(string name)
+        {
+        }
 
-        public void SetDescription(string description) => Description = description;
+        public void SetDescription(string description)
+        {
+        }
 
-        public void StartAutomaticallyDelayed() => StartsAutomaticallyDelayed = true;
+        public void StartAutomaticallyDelayed()
+        {
+        }
 
-        public void RunAsLocalSystem() => RunsAsLocalSystem = true;
+        public void RunAsLocalSystem()
+        {
+        }
 
         internal int Run(string command)
         {
@@ -179,15 +178,15 @@ namespace Topshelf
         private static extern int kill(int pid, int signal);
     }
 
-    /// <summary>Records the recovery settings; nothing acts on them.</summary>
     public class ServiceRecoveryConfigurator
     {
-        internal List<int> RestartDelaysInMinutes { get; } = new List<int>();
-        internal int ResetPeriodInDays { get; private set; }
+        public void RestartService(int delayInMinutes)
+        {
+        }
 
-        public void RestartService(int delayInMinutes) => RestartDelaysInMinutes.Add(delayInMinutes);
-
-        public void SetResetPeriod(int days) => ResetPeriodInDays = days;
+        public void SetResetPeriod(int days)
+        {
+        }
     }
 }
 
