@@ -128,6 +128,18 @@ namespace Tests
         }
 
         [Fact]
+        public void AMenuDialogIsDisposedOnceItHasClosed()
+        {
+            Window();
+            var click = Post(() => { Click("定时任务"); return 0; });
+            FormMytime dialog = null;
+            WaitUntil(() => (dialog = Run(() => Application.OpenForms.OfType<FormMytime>().FirstOrDefault(x => x.Visible))) != null, 10);
+            Answer(DialogResult.Cancel);
+            End<int>(click);
+            Assert.True(Run(() => dialog.IsDisposed));
+        }
+
+        [Fact]
         public void IdleBreakCutsTheInnerNetwork()
         {
             Reset();

@@ -38,10 +38,10 @@ namespace wangka
             StartPosition = FormStartPosition.CenterScreen;
 
             var menu = new MenuStrip();
-            menu.Items.Add("配置网卡", null, (s, e) => new SelectAdapter("请设置外网").ShowDialog(this));
-            menu.Items.Add("添加路由 (网段)", null, (s, e) => new ConfigAlter("添加路由 (网段)", true).ShowDialog(this));
-            menu.Items.Add("添加路由 (主机)", null, (s, e) => new ConfigAlter("添加路由 (主机)", false).ShowDialog(this));
-            menu.Items.Add("定时任务", null, (s, e) => new FormMytime().ShowDialog(this));
+            menu.Items.Add("配置网卡", null, (s, e) => ShowMenuDialog(new SelectAdapter("请设置外网")));
+            menu.Items.Add("添加路由 (网段)", null, (s, e) => ShowMenuDialog(new ConfigAlter("添加路由 (网段)", true)));
+            menu.Items.Add("添加路由 (主机)", null, (s, e) => ShowMenuDialog(new ConfigAlter("添加路由 (主机)", false)));
+            menu.Items.Add("定时任务", null, (s, e) => ShowMenuDialog(new FormMytime()));
             menu.Items.Add("备份", null, (s, e) => Task.Run(() =>
             {
                 NetAdapterBackup.BackupAdapters(backupName);
@@ -79,7 +79,8 @@ namespace wangka
             if (IniHelper.defaultInstance.MapFromFile<AdapterConfigInfos>("outer").Guid == null
                 || IniHelper.defaultInstance.MapFromFile<AdapterConfigInfos>("inner").Guid == null)
             {
-                new SelectAdapter("请设置外网").ShowDialog();
+                using var select = new SelectAdapter("请设置外网");
+                select.ShowDialog();
             }
             isIsolationMode = IniHelper.defaultInstance.Read<bool>("setting", "isIsolationMode");
             ShowIsolation();
@@ -96,6 +97,15 @@ namespace wangka
             Controls.Add(tasker);
             tasker.BringToFront();
             tasker.Show();
+        }
+
+        /// <summary>
+        /// Shows the menu's dialog over this window and disposes it once it closes: Windows Forms
+        /// leaves a form shown with ShowDialog to its caller.
+        /// </summary>
+        private void ShowMenuDialog(Form dialog)
+        {
+            using (dialog) dialog.ShowDialog(this);
         }
 
         /// <summary>
