@@ -65,25 +65,33 @@ public class NetAdapterBackup
             using var searcher = new ManagementObjectSearcher(query);
             foreach (ManagementObject adapter in searcher.Get())
             {
-                if (string.IsNullOrEmpty(adapter["GUID"] as string)) continue;
-                bool isEnabled =  (bool)adapter["NetEnabled"];
-                var config = new AdapterConfigInfos();
-                config.Guid = adapter["GUID"] as string;
-                config.WasEnabled = (bool)adapter["NetEnabled"];
-                config.OriginalState = Convert.ToUInt32(adapter["NetConnectionStatus"] ?? 0);
-                config.netConnectionId = adapter["NetConnectionID"]?.ToString();
-                config.deviceName = adapter["Name"]?.ToString();
-                config.MAC = adapter["MACAddress"]?.ToString();
-                // For enabled adapters that have a matching configuration, config is replaced by
-                // the object WaitForGetAdapterInfo returns; disabled adapters keep only identity
-                // and state.
-                if(isEnabled)
-                using (var conf = UtilsAdapter.FindConfigByMAC(config.Guid, config.MAC))
+                // Each adapter is read on its own, so one that fails is logged and skipped.
+                try
                 {
-                    if (conf != null)
-                        UtilsAdapter.WaitForGetAdapterInfo(adapter, out config,1);
+                    if (string.IsNullOrEmpty(adapter["GUID"] as string)) continue;
+                    bool isEnabled =  (bool)adapter["NetEnabled"];
+                    var config = new AdapterConfigInfos();
+                    config.Guid = adapter["GUID"] as string;
+                    config.WasEnabled = (bool)adapter["NetEnabled"];
+                    config.OriginalState = Convert.ToUInt32(adapter["NetConnectionStatus"] ?? 0);
+                    config.netConnectionId = adapter["NetConnectionID"]?.ToString();
+                    config.deviceName = adapter["Name"]?.ToString();
+                    config.MAC = adapter["MACAddress"]?.ToString();
+                    // For enabled adapters that have a matching configuration, config is replaced by
+                    // the object WaitForGetAdapterInfo returns; disabled adapters keep only identity
+                    // and state.
+                    if(isEnabled)
+                    using (var conf = UtilsAdapter.FindConfigByMAC(config.Guid, config.MAC))
+                    {
+                        if (conf != null)
+                            UtilsAdapter.WaitForGetAdapterInfo(adapter, out config,1);
+                    }
+                    adapters.Add(config);
                 }
-                adapters.Add(config);
+                catch (Exception ex)
+                {
+                    Console.WriteLine("读取网卡 " + adapter["GUID"] + " 失败: " + ex.Message);
+                }
             }
         }
         catch (Exception ex)

@@ -13,6 +13,11 @@ public class ThrottledNotifier
     private static DateTime _lastNotificationTime = DateTime.MinValue;
     private static readonly TimeSpan _minimumInterval = TimeSpan.FromSeconds(1);
     private static Queue<NotifierRequest> _notificationQueue = new Queue<NotifierRequest>();
+    /// <summary>
+    /// True while one call waits out the interval; the requests that come meanwhile wait in the
+    /// queue for it, so that no two calls wake together.
+    /// </summary>
+    private static bool _isWaiting;
 
     /// <summary>
     /// 加入队列并显示通知
@@ -32,7 +37,7 @@ public class ThrottledNotifier
     /// </summary>
     private static async void ProcessQueue()
     {
-        if (_notificationQueue.Count == 0)
+        if (_notificationQueue.Count == 0 || _isWaiting)
         {
             return;
         }
@@ -40,7 +45,9 @@ public class ThrottledNotifier
         DateTime now = DateTime.Now;
         if (now - _lastNotificationTime < _minimumInterval)
         {
+            _isWaiting = true;
             await Task.Delay(_minimumInterval - (now - _lastNotificationTime));
+            _isWaiting = false;
         }
 
         if (_notificationQueue.Count > 0)

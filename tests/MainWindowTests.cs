@@ -148,6 +148,22 @@ namespace Tests
         }
 
         [Fact]
+        public void IdleBreakAndOnDutyConnectExcludeEachOther()
+        {
+            Reset();
+            Window();
+            foreach (var (idle, onDuty) in new[] { ("uiCheckBox1_innerBreak", "uiCheckBox8innerConnect_onduty"), ("uiCheckBox4outerBreak_elapse", "uiCheckBox7outConnect_onduty") })
+            {
+                Check(idle, true);
+                Check(onDuty, true);
+                Assert.False(Run(() => Field<CheckBox>(First.tasker, idle).Checked));
+                Check(idle, true);
+                Assert.False(Run(() => Field<CheckBox>(First.tasker, onDuty).Checked));
+                Check(idle, false);
+            }
+        }
+
+        [Fact]
         public void OffDutyBreakCutsTheOuterNetworkOncePerStretch()
         {
             Reset();

@@ -16,6 +16,9 @@ namespace Tests
         public void BackupThenRestoreBringsChangedAdaptersBack()
         {
             Harness.Reset();
+            // An adapter with no network connection, whose NetEnabled WMI leaves null, comes first.
+            string file = Path.Combine(Harness.HostDir, "adapters.json");
+            File.WriteAllText(file, File.ReadAllText(file).Replace("[\n", "[\n  { \"GUID\": \"{3D0C6A1E-0000-4B5F-8E21-5A7C9B1D0E33}\", \"Name\": \"WAN Miniport (IP)\", \"InterfaceIndex\": 30 },\n"));
             NetAdapterBackup.BackupAdapters("test");
             Harness.Invoke(Harness.Inner, "EnableStatic", new[] { "127.0.30.2" }, new[] { "255.255.255.0" });
             Harness.Invoke(Harness.Outer, "Disable");

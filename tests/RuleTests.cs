@@ -22,6 +22,24 @@ namespace Tests
         }
 
         [Fact]
+        public void NotificationsAskedForTogetherAreShownASecondApart()
+        {
+            const string title = "throttled";
+            Harness.Run(() =>
+            {
+                for (int i = 0; i < 3; i++) ThrottledNotifier.ShowThrottled("notice " + i, Sunny.UI.UINotifierType.INFO, title);
+            });
+            var shownAt = new Dictionary<string, DateTime>();
+            Harness.WaitUntil(() =>
+            {
+                foreach (var text in Harness.Run(() => Application.OpenForms.Cast<Form>().Where(x => x.Text == title).Select(x => x.Controls[0].Text).ToList()))
+                    if (!shownAt.ContainsKey(text)) shownAt[text] = DateTime.Now;
+                return shownAt.Count == 3;
+            }, 10);
+            Assert.True(shownAt["notice 2"] - shownAt["notice 1"] > TimeSpan.FromSeconds(0.7));
+        }
+
+        [Fact]
         public void ConvertToRouteGivesDottedAddressesPrefixMetricAndInterface()
         {
             var row = new MIB_IPFORWARDROW { dwForwardDest = 0x0000A8C0, dwForwardMask = 0x0000FFFF, dwForwardNextHop = 0x0114007F, dwForwardIfIndex = 12, dwForwardMetric1 = 5 };

@@ -76,5 +76,30 @@ namespace Tests
                 RunExe("uninstall");
             }
         }
+
+        [Fact]
+        public void MainOpensTheWindowWhenTheServiceCannotBeInstalled()
+        {
+            Reset();
+            using var ini = LendIni();
+            string log = Path.Combine(Bin, "error.log");
+            using var keepLog = Keep(log);
+            // A file where the services folder belongs makes the install fail.
+            string services = Path.Combine(HostDir, "services");
+            if (Directory.Exists(services)) Directory.Delete(services, true);
+            File.WriteAllText(services, "");
+            using var program = Process.Start(new ProcessStartInfo("mono", $"\"{Exe}\" --desktop") { UseShellExecute = false });
+            try
+            {
+                WaitUntil(() => File.Exists(log) && File.ReadAllText(log).Contains("Install failed"), 60);
+                Thread.Sleep(3000);
+                Assert.False(program.HasExited);
+            }
+            finally
+            {
+                if (!program.HasExited) program.Kill();
+                File.Delete(services);
+            }
+        }
     }
 }

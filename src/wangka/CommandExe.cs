@@ -81,7 +81,8 @@ namespace wangka
         /// </summary>
         public async Task<string> ExecuteBatchCommandWithAdmin(string command)
         {
-            var batPath = Path.ChangeExtension(Path.GetTempFileName(), ".bat"); // 临时 .bat
+            var tempPath = Path.GetTempFileName();
+            var batPath = Path.ChangeExtension(tempPath, ".bat"); // 临时 .bat
             var outputPath = Path.GetTempFileName(); // 捕获输出
 
             File.WriteAllText(batPath, $"({command}) > \"{outputPath}\" 2>&1");
@@ -116,6 +117,7 @@ namespace wangka
             finally
             {
                 // This runs even when the elevation prompt is refused and Process.Start throws.
+                File.Delete(tempPath);
                 File.Delete(batPath);
                 File.Delete(outputPath);
             }

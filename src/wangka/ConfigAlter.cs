@@ -124,7 +124,9 @@ public class ConfigAlter : UIEditForm
                 Task.Run(() =>
                 {
                     // Up to 10 tries, 3 s apart, about 30 s in all. The loop stops early only when
-                    // the entered address matches a table destination string exactly.
+                    // the entered address matches a table destination string exactly; only then is
+                    // the route reported as added.
+                    bool added = false;
                     for (int i = 0; i < 10; i++)
                     {
                         CommandExe.getInstance.ExecuteCommand(
@@ -133,11 +135,12 @@ public class ConfigAlter : UIEditForm
                         Thread.Sleep(3000);
                         if (checkRouteList.Any(x => x.Destination == uiTextBoxIP.Text))
                         {
+                            added = true;
                             break;
                         }
                     }
 
-                    Console.WriteLine($"已添加路由:{uiTextBoxIP.Text}/{cidr} via {gateway}");
+                    Console.WriteLine(added ? $"已添加路由:{uiTextBoxIP.Text}/{cidr} via {gateway}" : $"添加路由失败:{uiTextBoxIP.Text}/{cidr} via {gateway}");
                 });
             }
             else

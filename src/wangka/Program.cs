@@ -42,8 +42,16 @@ namespace wangka
                 }
                 catch (Exception)
                 {
-                    // Re-runs this same executable to register and start the service.
-                    InstallAndStart(Application.ExecutablePath, First.serviceName);
+                    // Re-runs this same executable to register and start the service. When that
+                    // fails too, the failure is logged and the window still opens.
+                    try
+                    {
+                        InstallAndStart(Application.ExecutablePath, First.serviceName);
+                    }
+                    catch (Exception ex)
+                    {
+                        ExceptionManager.WriteErrorLog("守护服务安装失败: " + ex.Message);
+                    }
                 }
             }
 

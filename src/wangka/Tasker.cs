@@ -125,12 +125,13 @@ namespace wangka
 
         private void uiCheckBox1_CheckedChanged(object sender, EventArgs e)
         {
-            // The idle rule excludes keep-connect and the combined rule 3. It may stay on together
-            // with off-duty rule 2.
+            // The idle rule excludes keep-connect, the on-duty connect, which would restore what it
+            // cuts in work hours, and the combined rule 3. It may stay on together with off-duty
+            // rule 2.
             innerBreak.setElapsed(uiCheckBox1_innerBreak.Checked);
             if (uiCheckBox1_innerBreak.Checked)
             {
-                uiCheckBox9innerConnect_keep.Checked = uiCheckBox3innerBreak.Checked = false;
+                uiCheckBox9innerConnect_keep.Checked = uiCheckBox8innerConnect_onduty.Checked = uiCheckBox3innerBreak.Checked = false;
             }
 
 
@@ -161,11 +162,11 @@ namespace wangka
         private void uiCheckBox4_CheckedChanged(object sender, EventArgs e)
         {
             outerBreak.setElapsed(uiCheckBox4outerBreak_elapse.Checked);
-            // The outer idle rule excludes the combined rule and outer keep-connect. Off-duty rule
-            // 5 may stay on.
+            // The outer idle rule excludes the combined rule, outer keep-connect and the outer
+            // on-duty connect. Off-duty rule 5 may stay on.
             if (uiCheckBox4outerBreak_elapse.Checked)
             {
-                uiCheckBox6outerBreak.Checked = false; uiCheckBox10outConnect_keep.Checked = false;
+                uiCheckBox6outerBreak.Checked = false; uiCheckBox10outConnect_keep.Checked = false; uiCheckBox7outConnect_onduty.Checked = false;
             }
         }
 
@@ -201,7 +202,7 @@ namespace wangka
         private void Tasker_FormClosed(object sender, FormClosedEventArgs e)
         {
             if (uiCheckBox2innerBreak.Checked) uiCheckBox3innerBreak.Checked = false;
-            innerBreak.setOffDuty(uiCheckBox2innerBreak.Checked);
+            innerBreak.setOffDuty(false);
 
         }
 
@@ -253,10 +254,10 @@ namespace wangka
         private void uiCheckBox8innerConnect_CheckedChanged(object sender, EventArgs e)
         {
             // Keep-connect already restores at any hour, so it and the on-duty check are kept
-            // apart.
+            // apart; so are the idle break and the on-duty check, which would undo each other.
             if (uiCheckBox8innerConnect_onduty.Checked)
             {
-                uiCheckBox9innerConnect_keep.Checked = false;
+                uiCheckBox9innerConnect_keep.Checked = uiCheckBox1_innerBreak.Checked = false;
             }
             innerConnect.setOnDuty(uiCheckBox8innerConnect_onduty.Checked);
 
@@ -266,7 +267,7 @@ namespace wangka
         {
             if (uiCheckBox7outConnect_onduty.Checked)
             {
-                uiCheckBox10outConnect_keep.Checked = false;
+                uiCheckBox10outConnect_keep.Checked = uiCheckBox4outerBreak_elapse.Checked = false;
             }
             outerConnect.setOnDuty(uiCheckBox7outConnect_onduty.Checked);
         }

@@ -126,7 +126,8 @@ namespace System.Management
                 properties["GUID"] = a.GUID;
                 properties["Name"] = a.Name;
                 properties["NetConnectionID"] = a.NetConnectionID;
-                properties["NetEnabled"] = a.NetEnabled;
+                // WMI leaves NetEnabled null for an adapter that has no network connection.
+                properties["NetEnabled"] = a.NetConnectionID == null ? null : (object)a.NetEnabled;
                 properties["PhysicalAdapter"] = a.PhysicalAdapter;
                 properties["PNPDeviceID"] = a.PNPDeviceID;
                 properties["NetConnectionStatus"] = a.NetConnectionStatus ?? (ushort)(a.NetEnabled ? 2 : 0);
