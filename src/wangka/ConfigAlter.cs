@@ -140,7 +140,7 @@ public class ConfigAlter : UIEditForm
                         }
                     }
 
-                    Console.WriteLine(added ? $"已添加路由:{uiTextBoxIP.Text}/{cidr} via {gateway}" : $"添加路由失败:{uiTextBoxIP.Text}/{cidr} via {gateway}");
+                    Console.WriteLine($"{(added ? "已添加路由" : "添加路由失败")}:{uiTextBoxIP.Text}/{cidr} via {gateway}");
                 });
             }
             else
