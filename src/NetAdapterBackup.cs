@@ -212,7 +212,7 @@ public class NetAdapterBackup
                 else
                 {
                     // Disabled through netsh first, then through WMI.
-                    DisableWangka(mo["NetConnectionID"].ToString());
+                    DisableAdapter(mo["NetConnectionID"].ToString());
                     UtilsAdapter.InvokeWmiMethod(mo, "Disable");
                 }
             }
@@ -222,9 +222,9 @@ public class NetAdapterBackup
             }
         }
     }
-    static void DisableWangka(string wangkaName)
+    static void DisableAdapter(string adapterName)
     {
-        CommandExe.getInstance.ExecuteCommand($"netsh interface set interface \"{SafeName(wangkaName)}\" admin=disable");
+        CommandExe.getInstance.ExecuteCommand($"netsh interface set interface \"{SafeName(adapterName)}\" admin=disable");
     }
     /// <summary>
     /// Reapplies the saved inner or outer adapter and always leaves it enabled; the applied data is
@@ -244,16 +244,16 @@ public class NetAdapterBackup
                 // The counter key is the network name plus the saved IPv4 text, so a new address
                 // starts a fresh count. After five declines the prompt stops and the static
                 // address is kept.
-                string hasShow = IniHelper.defaultInstance.Read("Recover", outOrInner + data.Ipv4s, "0");
-                if (int.TryParse(hasShow, out var check) && check < 5)
+                string declineCount = IniHelper.defaultInstance.Read("Recover", outOrInner + data.Ipv4s, "0");
+                if (int.TryParse(declineCount, out var check) && check < 5)
                 {
-                    string ExpMsg = $"【{(outOrInner == "outer" ? "外网" : "内网")}】IP地址即将变更！";
-                    isAuto = UIMessageBox.ShowMessageDialog2(ExpMsg, $"是否取消原IP地址：{data.Ipv4s}，将【{(outOrInner == "outer" ? "外网" : "内网")}】设置为自动获取IP？", UINotifierType.Ask, false, UIMessageDialogButtons.Ok, 0);
+                    string title = $"【{(outOrInner == "outer" ? "外网" : "内网")}】IP地址即将变更！";
+                    isAuto = UIMessageBox.ShowMessageDialog2(title, $"是否取消原IP地址：{data.Ipv4s}，将【{(outOrInner == "outer" ? "外网" : "内网")}】设置为自动获取IP？", UINotifierType.Ask, false, UIMessageDialogButtons.Ok, 0);
                     if (!isAuto)
                     {
-                        if (hasShow == null) { hasShow = "0"; }
-                        hasShow = (int.Parse(hasShow) + 1).ToString();
-                        IniHelper.defaultInstance.Write("Recover", outOrInner + data.Ipv4s, hasShow);
+                        if (declineCount == null) { declineCount = "0"; }
+                        declineCount = (int.Parse(declineCount) + 1).ToString();
+                        IniHelper.defaultInstance.Write("Recover", outOrInner + data.Ipv4s, declineCount);
                     }
                 }
                 

@@ -147,16 +147,16 @@ public class NewRouteBackupRestore
 
             try
             {
-                using (RegistryKey key1 = Registry.LocalMachine)
+                using (RegistryKey localMachine = Registry.LocalMachine)
                 {
-                    using (RegistryKey key2 = key1.OpenSubKey(REGISTRY_ROUTE_KEY))
+                    using (RegistryKey routesKey = localMachine.OpenSubKey(REGISTRY_ROUTE_KEY))
                     {
-                        if (key2 == null) return entries;
+                        if (routesKey == null) return entries;
 
                         // 遍历所有值
-                        foreach (string valueName in key2.GetValueNames())
+                        foreach (string valueName in routesKey.GetValueNames())
                         {
-                            var value = key2.GetValue(valueName) as string;
+                            var value = routesKey.GetValue(valueName) as string;
                             if (string.IsNullOrEmpty(value))
                             {
                                 // When the value data is empty, the route is in the value name, so
@@ -174,7 +174,7 @@ public class NewRouteBackupRestore
                         // 可选：删除原始注册表项
                         if (isNeedCleanRegistry)
                         {
-                            try { key1.DeleteSubKeyTree(REGISTRY_ROUTE_KEY); }
+                            try { localMachine.DeleteSubKeyTree(REGISTRY_ROUTE_KEY); }
                             catch (Exception ex) {  Console.WriteLine("删除子项失败: " + ex.Message); }
                         }
                     }
@@ -226,11 +226,9 @@ public class NewRouteBackupRestore
                 CommandExe.getInstance.ExecuteCommand($"route add -p {SafeArg(entry.Destination)} mask {SafeArg(entry.Mask)} {SafeArg(entry.Gateway)} metric {entry.Metric}");
 
                 // 构建注册表值
-                string routeValue = $"{entry.Destination},{entry.Mask},{entry.Gateway},{entry.Metric}";
+                string valueName = $"{entry.Destination},{entry.Mask},{entry.Gateway},{entry.Metric}";
 
-                string valueName = "";
-
-                key.SetValue(routeValue, valueName, RegistryValueKind.String);
+                key.SetValue(valueName, "", RegistryValueKind.String);
                 restored++;
             }
         }
@@ -247,13 +245,13 @@ public class NewRouteBackupRestore
         {
             try
             {
-                MIB_IPFORWARDROW t = row;
+                MIB_IPFORWARDROW newRow = row;
                 // 设置必要字段
-                t.dwForwardProto = MIB_IPPROTO_NETMGMT;
-                t.dwForwardAge = 0;
+                newRow.dwForwardProto = MIB_IPPROTO_NETMGMT;
+                newRow.dwForwardAge = 0;
 
                 // 执行路由添加
-                uint result = CreateIpForwardEntry(ref t);
+                uint result = CreateIpForwardEntry(ref newRow);
                 var route = row.ConvertToRoute();
                 if (result == 0)
                 {
@@ -355,14 +353,14 @@ public class NewRouteBackupRestore
     /// <returns></returns>
     public static async Task RecoverRouter(string outOrInner)
     {
-        var rowBacks = IniHelper.defaultInstance.MapFromFile<List<MIB_IPFORWARDROW>>("ActiveRoutes");
-        var rBacks = IniHelper.defaultInstance.MapFromFile<List<Route>>("RegistryRoutes");
-        var Adapt = IniHelper.defaultInstance.MapFromFile<AdapterConfigInfos>(outOrInner);
+        var activeBackups = IniHelper.defaultInstance.MapFromFile<List<MIB_IPFORWARDROW>>("ActiveRoutes");
+        var registryBackups = IniHelper.defaultInstance.MapFromFile<List<Route>>("RegistryRoutes");
+        var savedAdapter = IniHelper.defaultInstance.MapFromFile<AdapterConfigInfos>(outOrInner);
         // Only saved rows and entries whose gateway equals this network's saved gateway are
         // restored, so each network gets back its own routes.
-        RestoreActiveRoutes(rowBacks.Where(x => x.ConvertToRoute().Gateway == Adapt.defaultGateWay).ToList(), out var success, out var error);
+        RestoreActiveRoutes(activeBackups.Where(x => x.ConvertToRoute().Gateway == savedAdapter.defaultGateWay).ToList(), out var success, out var error);
         Console.WriteLine($"{(outOrInner == "outer" ? "外网" : "内网")} 正在还原路由，已成功{success}条，失败{error}条……请勿关闭，正在还原剩余路由");
-        var successRegistry = RestoreRegistryRoutes(rBacks.Where(x => x.Gateway == Adapt.defaultGateWay).ToList());
+        var successRegistry = RestoreRegistryRoutes(registryBackups.Where(x => x.Gateway == savedAdapter.defaultGateWay).ToList());
         Console.WriteLine($"{(outOrInner == "outer" ? "外网" : "内网")} 正在还原路由，已成功{successRegistry}条……请勿关闭，正在还原剩余路由");
         var routes = IniHelper.defaultInstance.Read("routes", outOrInner,"").Split('|').Where(x => !string.IsNullOrEmpty(x)).ToList();
         if (outOrInner == "inner")
@@ -383,8 +381,7 @@ public class NewRouteBackupRestore
             return;
         }
 
-        var Adapter = IniHelper.defaultInstance.MapFromFile<AdapterConfigInfos>(outOrInner);
-        var gateway = Adapter.defaultGateWay;
+        var gateway = savedAdapter.defaultGateWay;
         
         // Up to ten passes, 3 s apart. Routes are deleted only on the first pass and added on
         // every pass, until each destination shows up in the live table.
@@ -408,13 +405,13 @@ public class NewRouteBackupRestore
                 }
                 CommandExe.getInstance.ExecuteCommand($"route add {SafeArg(parts[0])} mask {mask} {SafeArg(gateway)}");
             }
-            var FinalRoutes = GetIpRowRouteTable().Select(x => x.ConvertToRoute()).ToList();
+            var finalRoutes = GetIpRowRouteTable().Select(x => x.ConvertToRoute()).ToList();
             if (routes.All(r =>
             {
                 var parts = r.Split('/');
                 // A route counts as present when its destination is in the table; mask and gateway
                 // are not compared.
-                return FinalRoutes.Any(x => x.Destination == parts[0]);
+                return finalRoutes.Any(x => x.Destination == parts[0]);
             }))
             {
                 break;

@@ -76,7 +76,7 @@ namespace Tests
             }
         }
 
-        private static string State(string label) => Run(() => Field<Label>(First.formFormNetStatus, label).Text);
+        private static string State(string label) => Run(() => Field<Label>(First.formNetStatus, label).Text);
 
         [Fact]
         public void StartBuildsThePageAndTheTaskerAndPublishesBothNetworks()

@@ -105,10 +105,10 @@ namespace wangka
                     if (File.Exists(outputPath))
                     {
                         // windows 选择为gbk编码
-                        string equalsString =
+                        string output =
                             File.ReadAllText(outputPath, Encoding.GetEncoding("gb2312"));
-                        Console.WriteLine(equalsString);
-                        returnContent = equalsString;
+                        Console.WriteLine(output);
+                        returnContent = output;
                     }
 
                     return returnContent;

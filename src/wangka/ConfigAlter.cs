@@ -27,7 +27,7 @@ public class ConfigAlter : UIEditForm
     private UITextBox uiTextBoxIP;
     private UILabel uiLabel4;
 
-    public ListViewItem seletedItem { get; }
+    public ListViewItem selectedItem { get; }
 
     bool isinit = true;
 
@@ -47,7 +47,7 @@ public class ConfigAlter : UIEditForm
     {
         InitializeComponent();
         Text = formText;
-        seletedItem = selectItem;
+        selectedItem = selectItem;
     }
 
     /// <summary>
@@ -169,7 +169,7 @@ public class ConfigAlter : UIEditForm
     {
     }
 
-    private void uiTextBox1_TextChanged(object sender, EventArgs e)
+    private void uiTextBoxCIDR_TextChanged(object sender, EventArgs e)
     {
     }
 
@@ -202,7 +202,7 @@ public class ConfigAlter : UIEditForm
     /// <summary>
     /// Live preview of the prefix length. An invalid mask shows an error in the CIDR box.
     /// </summary>
-    private void uiTextBox2_TextChanged(object sender, EventArgs e)
+    private void uiTextBoxMASK_TextChanged(object sender, EventArgs e)
     {
         if (SubnetMaskConverter.TryConvertMaskToCidr(uiTextBoxMASK.Text, out int cidr))
         {
@@ -361,7 +361,7 @@ public class ConfigAlter : UIEditForm
         uiTextBoxCIDR.Text = "32";
         uiTextBoxCIDR.TextAlignment = ContentAlignment.MiddleLeft;
         uiTextBoxCIDR.Watermark = "";
-        uiTextBoxCIDR.TextChanged += uiTextBox1_TextChanged;
+        uiTextBoxCIDR.TextChanged += uiTextBoxCIDR_TextChanged;
         // 
         // uiHeaderButton2
         // 
@@ -413,7 +413,7 @@ public class ConfigAlter : UIEditForm
         uiTextBoxMASK.Text = "255.255.255.255";
         uiTextBoxMASK.TextAlignment = ContentAlignment.MiddleLeft;
         uiTextBoxMASK.Watermark = "";
-        uiTextBoxMASK.TextChanged += uiTextBox2_TextChanged;
+        uiTextBoxMASK.TextChanged += uiTextBoxMASK_TextChanged;
         // 
         // uiTextBoxIP
         // 

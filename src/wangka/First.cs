@@ -21,7 +21,7 @@ namespace wangka
 
         public static First first;
         public static ManagementEventWatcher watcher;
-        public static FormNetStatus formFormNetStatus;
+        public static FormNetStatus formNetStatus;
         public static Tasker tasker;
 
         /// <summary>
@@ -89,10 +89,10 @@ namespace wangka
             first = this;
             watcher = new ManagementEventWatcher("SELECT * FROM __InstanceModificationEvent WITHIN 2 WHERE TargetInstance ISA 'Win32_NetworkAdapter'");
             watcher.Start();
-            formFormNetStatus = new FormNetStatus { TopLevel = false, Dock = DockStyle.Top };
-            Controls.Add(formFormNetStatus);
-            formFormNetStatus.BringToFront();
-            formFormNetStatus.Show();
+            formNetStatus = new FormNetStatus { TopLevel = false, Dock = DockStyle.Top };
+            Controls.Add(formNetStatus);
+            formNetStatus.BringToFront();
+            formNetStatus.Show();
             tasker = new Tasker { TopLevel = false, FormBorderStyle = FormBorderStyle.None, Dock = DockStyle.Fill };
             Controls.Add(tasker);
             tasker.BringToFront();

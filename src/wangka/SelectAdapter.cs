@@ -37,8 +37,8 @@ namespace wangka
                     // "outer" is written right away. If the dialog is closed before step two, the
                     // file holds "outer" without "inner" or routes.
                     IniHelper.defaultInstance.MapToFile(adapter, "outer");
-                    selectedItme.Text = "已设置为外网\r\n" + selectedItme.Text;
-                    selectedItme.ForeColor = Color.Green;
+                    selectedItem.Text = "已设置为外网\r\n" + selectedItem.Text;
+                    selectedItem.ForeColor = Color.Green;
                     UIMessageBox.ShowInfo2("外网卡设置成功！接下来设置内网网卡！");
                     uiLine1.Text = "外网卡设置成功！接下来设置内网网卡！";
                     uiLine2.Text = "外网网卡已配置为:" + adapter?.netConnectionId;
@@ -71,7 +71,7 @@ namespace wangka
 
         public AdapterConfigInfos? adapter { get; private set; }
 
-        public ListViewItem? selectedItme { get; private set; }
+        public ListViewItem? selectedItem { get; private set; }
 
         private async void SelectAdapter_Load(object sender, EventArgs e)
         {
@@ -103,7 +103,7 @@ namespace wangka
             // A click on empty space returns null and keeps the previous selection.
             if (item != null)
             {
-                selectedItme = item;
+                selectedItem = item;
                 adapter = item.Tag as AdapterConfigInfos;
 
                 uiLine1.Text = $"是否将“{adapter?.netConnectionId}”设置为{(isOuter ? "外" : "内")}网";

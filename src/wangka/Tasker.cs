@@ -11,7 +11,6 @@ using System.Timers;
 using System.Windows.Forms;
 using wangka.Models;
 using Timer = System.Timers.Timer;
-using wangka.Models;
 using System.Management;
 
 namespace wangka
@@ -111,10 +110,10 @@ namespace wangka
 
         private void uiCheckBoxGroup1_ValueChanged(object sender, Sunny.UI.CheckBoxGroupEventArgs e)
         {
-            var tt = this.uiCheckBoxGroup1.Items[0] as Sunny.UI.UICheckBox;
-            if (tt != null)
+            var firstBox = this.uiCheckBoxGroup1.Items[0] as Sunny.UI.UICheckBox;
+            if (firstBox != null)
             {
-                tt.Text = "测试修改";
+                firstBox.Text = "测试修改";
             }
 
 
@@ -1186,11 +1185,11 @@ namespace wangka
                     {
                         Console.WriteLine("触发断网重新连接内网操作");
                         adapter = UtilsAdapter.GetAdapterInfo(adapter);
-                        var _a = IniHelper.defaultInstance.MapFromFile<AdapterConfigInfos>("inner");
+                        var saved = IniHelper.defaultInstance.MapFromFile<AdapterConfigInfos>("inner");
                         // The DHCP flag comes from the saved "inner" profile rather than the live
                         // adapter, so the restore brings back the configured addressing mode.
-                        adapter.DHCPEnabled = _a.DHCPEnabled;
-                        First.formFormNetStatus.RestoreAdaptAndRouter(adapter, false);
+                        adapter.DHCPEnabled = saved.DHCPEnabled;
+                        First.formNetStatus.RestoreAdaptAndRouter(adapter, false);
                         // The refreshed state is written back under "inner" after the restore, so
                         // the next restore starts from it.
                         UtilsAdapter.WriteAdapter(UtilsAdapter.GetAdapterInfo(adapter), "inner");
@@ -1296,9 +1295,9 @@ namespace wangka
                     {
                         Console.WriteLine("触发断网重新连接外网操作");
                         adapter = UtilsAdapter.GetAdapterInfo(adapter);
-                        var _a = IniHelper.defaultInstance.MapFromFile<AdapterConfigInfos>("outer");
-                        adapter.DHCPEnabled = _a.DHCPEnabled;
-                        First.formFormNetStatus.RestoreAdaptAndRouter(adapter, false);
+                        var saved = IniHelper.defaultInstance.MapFromFile<AdapterConfigInfos>("outer");
+                        adapter.DHCPEnabled = saved.DHCPEnabled;
+                        First.formNetStatus.RestoreAdaptAndRouter(adapter, false);
                         UtilsAdapter.WriteAdapter(UtilsAdapter.GetAdapterInfo(adapter), "outer");
                     }
                     catch (Exception ex)
