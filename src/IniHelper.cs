@@ -105,9 +105,8 @@ public sealed class IniHelper : IDisposable
     public void MapToFile(object configObject,string key)
     {
         var sectionName = configObject.GetType().Name;
-        var propName = key;
         var json = JsonConvert.SerializeObject(configObject);
-        Write(sectionName, propName, json);
+        Write(sectionName, key, json);
     }
     /// <summary>
     /// One shared file under ProgramData\wk, so settings are machine-wide, not per user.
@@ -117,8 +116,7 @@ public sealed class IniHelper : IDisposable
     public T MapFromFile<T>(string key) where T : new()
     {
         var sectionName = typeof(T).Name;
-        var propName = key;
-        var json = Read(sectionName, propName);
+        var json = Read(sectionName, key);
         var obj = JsonConvert.DeserializeObject<T>(json);
         // Callers never get null from here; an unreadable or absent entry becomes a new T().
         return obj ?? new T();

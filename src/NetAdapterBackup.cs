@@ -26,7 +26,7 @@ public class NetAdapterBackup
             var adapters = GetAllAdapters();
             // Stored as JSON in section List`1 under the key fileName.
             IniHelper.defaultInstance.MapToFile(adapters, fileName);
-            Console.WriteLine($"总共有 {adapters.Count} 个网卡配置,成功备份{adapters.Where(x => x.WasEnabled).ToList().Count}个");
+            Console.WriteLine($"总共有 {adapters.Count} 个网卡配置,成功备份{adapters.Count(x => x.WasEnabled)}个");
         }
         catch (Exception ex)
         {
@@ -72,7 +72,7 @@ public class NetAdapterBackup
                     bool isEnabled =  (bool)adapter["NetEnabled"];
                     var config = new AdapterConfigInfos();
                     config.Guid = adapter["GUID"] as string;
-                    config.WasEnabled = (bool)adapter["NetEnabled"];
+                    config.WasEnabled = isEnabled;
                     config.OriginalState = Convert.ToUInt32(adapter["NetConnectionStatus"] ?? 0);
                     config.netConnectionId = adapter["NetConnectionID"]?.ToString();
                     config.deviceName = adapter["Name"]?.ToString();

@@ -79,7 +79,7 @@ namespace wangka
             // The cell joins mode and time with no separator, so "每天" plus "       08:30:00"
             // becomes "每天08:30:00". Modes with a blank format leave only the mode name once Trim
             // drops the spaces.
-            cell1.Value = uiComboBox1.Text.ToString()+ uiDatetimePicker1.Text.Trim() ;
+            cell1.Value = uiComboBox1.Text+ uiDatetimePicker1.Text.Trim() ;
             newRow.Cells.Add(cell1);
             //任务
             var cell2 = new DataGridViewTextBoxCell();

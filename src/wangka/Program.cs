@@ -161,9 +161,8 @@ namespace wangka
                     r.SetResetPeriod(1);
                 });
 
-                // Main checks the service under First.serviceName, so both have to name the same
-                // service.
-                hostConfigurator.SetServiceName("wangka");
+                // The name Main checks the service under.
+                hostConfigurator.SetServiceName(First.serviceName);
                 hostConfigurator.SetDisplayName("守护双网卡");
                 hostConfigurator.SetDescription("守护双网卡");
                 hostConfigurator.StartAutomaticallyDelayed();

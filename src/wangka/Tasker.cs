@@ -798,7 +798,7 @@ namespace wangka
 
                 var currentTime = time.TimeOfDay;
 
-                // 判断标准变更处：使用逻辑或（||）
+                // 下班：不早于下班时间，或不晚于上班时间
                 return currentTime >= setting._endTime || currentTime <= setting._startTime;
             }
             internal bool isOuter;
@@ -1105,7 +1105,7 @@ namespace wangka
                         // That report makes the keep-connect handler restore the adapter and its
                         // routes. Example: only the default route via that gateway gives a count
                         // of 1 and a false report.
-                        if (NewRouteBackupRestore.GetIpRowRouteTable().Select(x => x.ConvertToRoute()).Where(x => x.Gateway == adapter.defaultGateWay).ToList().Count <= 1)
+                        if (NewRouteBackupRestore.GetIpRowRouteTable().Select(x => x.ConvertToRoute()).Count(x => x.Gateway == adapter.defaultGateWay) <= 1)
                         {
                             Tasker.CheckNetworkstatus?.Invoke(adapter, adapter.WasEnabled, false, isOuter);
                             return;
