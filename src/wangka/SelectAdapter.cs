@@ -21,10 +21,10 @@ namespace wangka
         /// True while the external adapter is being chosen; set to false once "outer" is saved.
         /// </summary>
         private bool isOuter = true;
-        public SelectAdapter(string v)
+        public SelectAdapter(string prompt)
         {
             InitializeComponent();
-            uiLine1.Text = v;
+            uiLine1.Text = prompt;
             uiLine2.Visible = false;
         }
 
