@@ -270,5 +270,5 @@ public class NetAdapterBackup
 
     static string SafeName(string value) => (value ?? "").Replace("\"", "");
 
-    static string SafeArg(string value) => Regex.Replace(value ?? "", @"[^0-9A-Za-z.:%/\-]", "");
+    static string SafeArg(string value) => NewRouteBackupRestore.SafeArg(value);
 }

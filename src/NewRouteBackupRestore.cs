@@ -344,7 +344,7 @@ public class NewRouteBackupRestore
         }
     }
 
-    static string SafeArg(string value) => Regex.Replace(value ?? "", @"[^0-9A-Za-z.:%/\-]", "");
+    internal static string SafeArg(string value) => Regex.Replace(value ?? "", @"[^0-9A-Za-z.:%/\-]", "");
     #endregion
     /// <summary>
     /// 恢复路由信息
